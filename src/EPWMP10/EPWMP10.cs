@@ -1754,6 +1754,24 @@ namespace EPWMP10
 
     #region definitions of variables
     #region static definitions
+    static WMP10()
+    {
+      TYPENAME = "WMP10";
+      sDesc = "Media player performer hosting a remote media player window.";
+      eventCount = 20;
+      EventNames = new string[eventCount];
+      EventDescs = new string[eventCount];
+      objMethods = new clsMethod[MethodCount];
+      PROPNames = new string[PropertyCount];
+      PROPDescs = new string[PropertyCount];
+      initMethodEventNames();
+      initPropertyNames();
+      InitUIRes();
+
+      FRMRESwmp frm = new FRMRESwmp();
+      DefImg = ((PictureBox)frm.Controls["picWMP10"]).Image;
+    }
+
     private static void initMethodEventNames()
     {
       //Methods must be after Events in the following arraies
@@ -2792,7 +2810,7 @@ namespace EPWMP10
         clsPropertyDesc rt=null;
         if ((index>=0) && (index<propDescs.Length))
         {
-          propDescs[ID_Error].objProperty.setProperty("OK");
+          if (index!=ID_Error) propDescs[ID_Error].objProperty.setProperty("OK");
           rt = propDescs[index];
 
           switch (index)

@@ -33,7 +33,7 @@ namespace EPWMP10
       /// </summary>
       private void InitializeComponent()
       {
-         System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(EPControl.FRMRES));
+         System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FRMRESwmp));
          this.picWMP10 = new System.Windows.Forms.PictureBox();
          this.SuspendLayout();
          // 
