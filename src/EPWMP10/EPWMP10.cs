@@ -846,6 +846,7 @@ namespace EPWMP10
         return false;
       }			
 
+      eMediaChanged.epHandler(this, null);
       return true;    
     }
 
@@ -1464,6 +1465,7 @@ namespace EPWMP10
 							propDescs[ID_ItemIndex].objProperty.setProperty(i);
 							clsTask.OnExecuteTask(task, sender, e, e.EventID, null);
 						}
+						eExecDone.epHandler(this, null);
 					}
 				}
 			}

@@ -138,7 +138,8 @@ namespace EPWMP10.Tests
     public void Job16_BatchExecuteRunsTheTaskOnEveryItem()
     {
       string s = Run("AddToPlayList "+a, "AddToPlayList "+b, "task 1 get MediaFile", "BatchExecute 1");
-      Assert.Contains("MediaFile = "+a+"\nMediaFile = "+b+"\n", s);
+      Assert.Contains("MediaFile = "+a+"\nMediaFile = "+b+"\nevent BatchExecute\n", s);
+      Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "event BatchExecute"));
     }
 
     [Fact]
@@ -152,7 +153,8 @@ namespace EPWMP10.Tests
     public void Job18_MoveToAndPlaySelected()
     {
       string s = Run("AddToPlayList "+a, "AddToPlayList "+b, "set ItemIndex 1", "MoveToSelected", "call GetItemIndex", "PlaySelected", "wait 300", "get CurMedia");
-      Assert.Contains(OK+"GetItemIndex = True, nIndex = 1, Error = OK\n", s);
+      Assert.Contains("event MediaChanged\n"+OK+"GetItemIndex = True, nIndex = 1, Error = OK\n", s);
+      Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(s, "event MediaChanged").Count);
       Assert.Contains("event Playing\n", s);
       Assert.Contains("CurMedia = "+b+"\n", s);
     }
