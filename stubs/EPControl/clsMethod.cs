@@ -183,11 +183,6 @@ namespace EPControl
     {
       oParams[i] = v;
     }
-
-    public object getParameter(int i)
-    {
-      return oParams[i];
-    }
   }
 
   /// <summary>

@@ -174,9 +174,6 @@ namespace EPControl
     public bool bReadOnly = false;
     public bool bRuntimeReadOnly = false;
     public int nAttributes = 0;
-    protected int nIndex = 0;
-    protected bool bCommon = false;
-    protected object owner = null;
 
     public clsPropertyDesc()
     {
@@ -185,8 +182,6 @@ namespace EPControl
 
     public clsPropertyDesc(int idx, bool common, object sample)
     {
-      nIndex = idx;
-      bCommon = common;
       clsInit();
       if (sample!=null)
         objProperty.setTypeAndValue(sample);
@@ -199,7 +194,6 @@ namespace EPControl
 
     public void SetOwner(object o)
     {
-      owner = o;
       objProperty.Owner = o;
     }
 
