@@ -166,7 +166,7 @@ namespace EPWMP10
     private int nCalling=-1;//-1 means ready for next calling.
     //this is set to false before calling to send/recv message
     //while waiting, timer1 is on
-    //if timer times out, it sets bReturns[nCalling] to true
+    //if timer times out, it sets bReturns[nCalling] to true and nRet to -1
     //otherwise, some WM_ message handler sets bReturns[nCalling] to true.
 
     //utility variables
@@ -220,6 +220,7 @@ namespace EPWMP10
     //the send and wait mechanism
     private void waitForResponse()
     {
+      nRet=0;
       timer1.Enabled=true;
       while (!bReturns[nCalling])
       {
@@ -910,6 +911,7 @@ namespace EPWMP10
     public bool GetURL(int k, ref string sURL)
     {
       sMedia="";
+      nCalling = ACT_GetURL;
 
       bReturns[nCalling]=false;
 
@@ -1011,6 +1013,8 @@ namespace EPWMP10
     private void timer1_Tick(object sender, System.EventArgs e)
     {
       timer1.Enabled=false;
+      if (nCalling>=0 && !bReturns[nCalling])
+        nRet=-1;//no response: the request failed
       if (nCalling>=0)
         bReturns[nCalling]=true;
     }

@@ -319,23 +319,22 @@ namespace RemoteSkin
         case WM_WMPSKIN:
           answer(setUIMode(w));
           return;
+        //an error code before the answer, which the performer waits for
         case WM_WMPGET:
           if (w < 0 || w >= list.Count)
-          {
             answer(ERR_INDEX);
-            return;
+          else
+          {
+            setText(list[w]);
+            answer(0);
           }
-          setText(list[w]);
           post(WM_WMPGET, 0, 0);
-          answer(0);
           return;
-        //answered by their own message, after a WM_WMPRET 0 that the performer also checks
+        //answered by their own message
         case WM_WMPCONT:
-          answer(0);
           post(WM_WMPCONT, list.Count, 0);
           return;
         case WM_WMPPLAYING:
-          answer(0);
           post(WM_WMPPLAYING, 0, nState);
           return;
         case WM_WMPGETATTRS:

@@ -83,6 +83,14 @@ namespace EPWMP10.Tests
     }
 
     [Fact]
+    public void CallWithoutResponseFails()
+    {
+      WMP10 w = new WMP10();
+      string sURL = "";
+      Assert.False(w.GetURL(0, ref sURL));
+    }
+
+    [Fact]
     public void ReloadedPerformerKeepsItsPropertyValues()
     {
       WMP10 w = OnPage();

@@ -243,10 +243,10 @@ namespace EPWMP10.Tests
     [Fact]
     public void Job30_PublicCallsForACaller()
     {
-      string s = Run("AddToPlayList "+a, "AddToPlayList "+b, "call SetItemIndex 1", "call GetItemIndex", "call GetURL 0", "call GetAttVal Title",
+      string s = Run("AddToPlayList "+a, "AddToPlayList "+b, "call SetItemIndex 1", "call GetItemIndex", "call GetItemCount", "call GetURL 0", "call GetAttVal Title",
         "call GetAttVal Nope", "call GetPlayStatus", "call GetCurrentURL");
       Assert.Contains("SetItemIndex = True, Error = OK\nGetItemIndex = True, nIndex = 1, Error = OK\n", s);
-      Assert.Contains("GetURL = True, sURL = "+a+", Error = OK\n", s);
+      Assert.Contains("GetItemCount = True, Error = OK\nGetURL = True, sURL = "+a+", Error = OK\n", s);
       Assert.Contains("GetAttVal = True, Error = OK\nGetAttVal = False, Error = OK\nGetPlayStatus = True", s);
       Assert.Contains("GetCurrentURL = True, sURL = "+b+", Error = OK\n", s);
     }
