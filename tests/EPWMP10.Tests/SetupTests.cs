@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EPWMP10.Tests
 {
-  //popString, MediaItem and the UIMode property of window_windowsmedia10_setup
+  //popString, MediaItem and the UIMode property
   public class SetupTests
   {
     public static T RoundTrip<T>(T o)
