@@ -277,14 +277,14 @@ namespace EPWMP10
           hwndWMP1 = m.WParam;
           break;
         case WM_WMPOPENSTATE:
-          FireOpenState(((IntPtr)m.LParam).ToInt32());
+          FireOpenState(m.LParam.ToInt32());
           break;
         case WM_WMPPLAYSTATE:
-          FirePlayState(((IntPtr)m.LParam).ToInt32());
+          FirePlayState(m.LParam.ToInt32());
           break;
         case WM_WMPCONT:
           
-          nCount = ((IntPtr)m.WParam).ToInt32();
+          nCount = m.WParam.ToInt32();
 
           bReturns[ACT_GetAttrNames]=true;
           break;
@@ -298,7 +298,7 @@ namespace EPWMP10
           }
           break;
         case WM_WMPRET:
-          nRet = ((IntPtr)m.WParam).ToInt32();
+          nRet = m.WParam.ToInt32();
           bReturns[ACT_OpCode]=true;
           break;
 
@@ -307,7 +307,7 @@ namespace EPWMP10
           bReturns[ACT_GetURL]=true;
           break;
         case WM_WMPPLAYING:
-          nPlayStatus = ((IntPtr)m.LParam).ToInt32();
+          nPlayStatus = m.LParam.ToInt32();
           bReturns[ACT_PlayStatus]=true;
           break;
         case WM_WMPINLIST:
@@ -318,8 +318,8 @@ namespace EPWMP10
           FireError();
           break;
         case WM_WMPKEYDOWN:
-          nKeyCode = (short)((IntPtr)m.WParam).ToInt32();
-          nShiftState = (short)((IntPtr)m.LParam).ToInt32();
+          nKeyCode = (short)m.WParam.ToInt32();
+          nShiftState = (short)m.LParam.ToInt32();
 
           bSHIFT = !((nShiftState & 1)==0);
           bCTRL = !((nShiftState & 2)==0);
@@ -328,8 +328,8 @@ namespace EPWMP10
           FireKeyEvent(0, FormKeyEventArgs());
           break;
         case WM_WMPKEYUP:
-          nKeyCode = (short)((IntPtr)m.WParam).ToInt32();
-          nShiftState = (short)((IntPtr)m.LParam).ToInt32();
+          nKeyCode = (short)m.WParam.ToInt32();
+          nShiftState = (short)m.LParam.ToInt32();
 
           bSHIFT = !((nShiftState & 1)==0);
           bCTRL = !((nShiftState & 2)==0);
@@ -340,27 +340,27 @@ namespace EPWMP10
 
         case WM_WMPMOUSEDOWN:
           bMouseDown=true;
-          fX = ((IntPtr)m.WParam).ToInt32();
-          fY = ((IntPtr)m.LParam).ToInt32();
+          fX = m.WParam.ToInt32();
+          fY = m.LParam.ToInt32();
           FireMouseEvent(0, FormMouseEventArgs());
           break;
         case WM_WMPMOUSEMOVE:
-          fX = ((IntPtr)m.WParam).ToInt32();
-          fY = ((IntPtr)m.LParam).ToInt32();
+          fX = m.WParam.ToInt32();
+          fY = m.LParam.ToInt32();
           FireMouseEvent(1, FormMouseEventArgs());
           break;
         case WM_WMPMOUSEUP:
           bMouseDown=false;
           nButton=0;
-          fX = ((IntPtr)m.WParam).ToInt32();
-          fY = ((IntPtr)m.LParam).ToInt32();
+          fX = m.WParam.ToInt32();
+          fY = m.LParam.ToInt32();
           FireMouseEvent(2, FormMouseEventArgs());
           break;
         case WM_WMPMOUSEKEYS:
           if (!bMouseDown)
           {
-          nButton = (short)((IntPtr)m.WParam).ToInt32();
-          nShiftState = (short)((IntPtr)m.LParam).ToInt32();
+          nButton = (short)m.WParam.ToInt32();
+          nShiftState = (short)m.LParam.ToInt32();
 
           bSHIFT = !((nShiftState & 1)==0);
           bCTRL = !((nShiftState & 2)==0);
@@ -368,18 +368,18 @@ namespace EPWMP10
           }
           break;
         case WM_WMPDBLCLICK:
-          fX = ((IntPtr)m.WParam).ToInt32();
-          fY = ((IntPtr)m.LParam).ToInt32();
+          fX = m.WParam.ToInt32();
+          fY = m.LParam.ToInt32();
           FireMouseEvent(4, null);
           break;
         case WM_WMPCLICK:
-          fX = ((IntPtr)m.WParam).ToInt32();
-          fY = ((IntPtr)m.LParam).ToInt32();
+          fX = m.WParam.ToInt32();
+          fY = m.LParam.ToInt32();
           FireMouseEvent(3, null);
           break;
 
         case WM_WMPLISTCOUNT:
-          nPlayListCount=((IntPtr)m.LParam).ToInt32();
+          nPlayListCount=m.LParam.ToInt32();
           bReturns[ACT_PlayListCount]=true;
           break;
         case WM_WMPLISTNAME:
@@ -387,7 +387,7 @@ namespace EPWMP10
           bReturns[ACT_GetPlayListName]=true;
           break;
         case WM_WMPPLAYER:
-          bFlag = (((IntPtr)m.LParam).ToInt32()!=0);
+          bFlag = (m.LParam.ToInt32()!=0);
           break;
 
         case WM_WMPCUR:
@@ -397,13 +397,13 @@ namespace EPWMP10
           sCurrent = this.Text;
           break;
         case WM_WMPATTCOUNT:
-          nAttrCount = ((IntPtr)m.WParam).ToInt32();
+          nAttrCount = m.WParam.ToInt32();
           break;
         case WM_WMPATTNV:
           sCurrent = this.Text;
           break;
         case WM_WMPCURIDX:
-          nItemIndex = ((IntPtr)m.WParam).ToInt32();
+          nItemIndex = m.WParam.ToInt32();
           break;
         case WM_WMPATTRS:
           sCurrent = this.Text;
@@ -1518,8 +1518,8 @@ namespace EPWMP10
       objUIPropertyDesc = new clsUIMessages(PropertyCount, CatID, TYPENAME, 300, "Property descriptions");
 			for (ushort i=0; i<PropertyCount; i++)
 			{
-				objUIProperty.SetDefault(i, (string) PROPNames[i]);
-				objUIPropertyDesc.SetDefault(i, (string) PROPDescs[i]);
+				objUIProperty.SetDefault(i, PROPNames[i]);
+				objUIPropertyDesc.SetDefault(i, PROPDescs[i]);
 			}
 
       //add the uimessage instances, one event is an instance
@@ -1527,8 +1527,8 @@ namespace EPWMP10
       objUIEventDesc = new clsUIMessages((ushort)eventCount, CatID, TYPENAME, 800, "Event descriptions");
       for (ushort i=0; i<eventCount; i++)
       {
-        objUIEvent.SetDefault(i, (string) EventNames[i]);
-        objUIEventDesc.SetDefault(i, (string) EventDescs[i]);
+        objUIEvent.SetDefault(i, EventNames[i]);
+        objUIEventDesc.SetDefault(i, EventDescs[i]);
       }
 
       //method UI text
@@ -1967,7 +1967,7 @@ namespace EPWMP10
     #region setDefault-not using casting
     public void setDefault()
     {
-      string sName = ((Iepid) this).InstanceName;
+      string sName = InstanceName;
       propDescs[ID_Name].objProperty.setProperty(sName);
 
       createDataSource();
@@ -2018,7 +2018,7 @@ namespace EPWMP10
         SizeWhnd(hwndWMP1, ClientSize.Width, ClientSize.Height);
         for (int i=ID_Left; i<PropertyCount;i++)
         {
-          ((IProperties)this).OnPropertyChange(i, null, ref bReload);
+          OnPropertyChange(i, null, ref bReload);
         }
           OnModeChange(clsAppGlobals.RunMode);
 
@@ -2175,7 +2175,7 @@ namespace EPWMP10
 
           clsPerformerProp p2 = objAction.methodParams[0].getValue() as clsPerformerProp;
           if (p2!=null && p1!=null)
-            ((IProperties) this).setProperty(p2.PropertyID, p2.AdditionalID, objAction.methodParams[1].getCoreValue(p2.AdditionalID));
+            setProperty(p2.PropertyID, p2.AdditionalID, objAction.methodParams[1].getCoreValue(p2.AdditionalID));
         }
         break;
         case IDM_AssignActs:
@@ -2188,7 +2188,7 @@ namespace EPWMP10
 
               if (value!=null)
               {
-                IEvent oEvent = ((IPerformer) this).getEventByID(aDesc.EventID);
+                IEvent oEvent = getEventByID(aDesc.EventID);
                 if (oEvent!=null)
 								{
                   if (clsAppGlobals.OnLoadEventHandler!=null)
@@ -2627,7 +2627,7 @@ namespace EPWMP10
       set
       {
         propDescs[0].objProperty.setProperty(value);
-        ((IProperties)this).Changed = true;
+        Changed = true;
       }
     }
 
@@ -3121,7 +3121,7 @@ namespace EPWMP10
             if (bChanged)
             {
               bool bReload = false;
-              ((IProperties) this).OnPropertyChange(index, oValue, ref bReload);
+              OnPropertyChange(index, oValue, ref bReload);
             }
             break;
         }
@@ -3130,7 +3130,7 @@ namespace EPWMP10
 
     public object getProperty(int index, object key)
     {
-      clsPropertyDesc pd = ((IProperties) this)[index];
+      clsPropertyDesc pd = this[index];
       if (pd!=null)
       {
         if (pd.objProperty.IsMultipleValued())

@@ -59,7 +59,7 @@ namespace EPWMP10
          copy.Genre = this.Genre;
          copy.Duration = this.Duration;
 
-		   return (object)copy;
+		   return copy;
      }
    }
 }

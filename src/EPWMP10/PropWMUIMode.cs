@@ -11,17 +11,17 @@ namespace EPWMP10
    {
 		public static int ToWMUIMode( object p ) {
 			if( p == null ) return 3;
-			return (int)EPControl.clsProperty.ToInt(p);
+			return EPControl.clsProperty.ToInt(p);
 		}
 
       // コンストラクタ
 		public PropWMUIMode() {
-			this.oValue = (object)3;
+			this.oValue = 3;
 		}
 
       // コンストラクタ(Publish.NameのみExpression可能)
       public PropWMUIMode(object p) {
-      	this.oValue = (object)PropWMUIMode.ToWMUIMode(p);
+      	this.oValue = PropWMUIMode.ToWMUIMode(p);
       }
 
 	   object System.ICloneable.Clone()
@@ -37,14 +37,14 @@ namespace EPWMP10
 
       protected PropWMUIMode( System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context )
 	   {
-         oValue = (object)PropWMUIMode.ToWMUIMode(info.GetString("u"));
+         oValue = PropWMUIMode.ToWMUIMode(info.GetString("u"));
 	   }
 
 
       // Pls override
       public override bool setProperty( object oVal ) {
          if( PropWMUIModeDesc.IsValidValue( oVal ) ) {
-			   oValue = (object)PropWMUIMode.ToWMUIMode(oVal);
+			   oValue = PropWMUIMode.ToWMUIMode(oVal);
             return true;
          }
          return false;

@@ -12,15 +12,15 @@ namespace EPWMP10
 		static PropWMUIModeDesc() {
          selects = new EPControl.stPropertySelection[5];
          selects[0].sName  = "Invisible";
-         selects[0].Value  = (object)0;
+         selects[0].Value  = 0;
          selects[1].sName  = "No controls";
-         selects[1].Value  = (object)1;
+         selects[1].Value  = 1;
          selects[2].sName  = "Basic controls";
-         selects[2].Value  = (object)2;
+         selects[2].Value  = 2;
          selects[3].sName  = "Full controls";
-         selects[3].Value  = (object)3;
+         selects[3].Value  = 3;
          selects[4].sName  = "Use skin";
-         selects[4].Value  = (object)4;
+         selects[4].Value  = 4;
       }
 
 		public static string ToString( object v ) {
