@@ -1805,22 +1805,22 @@ namespace EPWMP10
       //
 
       //define the methods (performer actions)
-      objMethods[0] = new clsMethodSetProp("Set property", "Change the property of this object", 0, 2);
+      objMethods[IDM_SetProp] = new clsMethodSetProp("Set property", "Change the property of this object", IDM_SetProp, 2);
 
-      objMethods[0].setParamDesc(0, "Property", "The property to change");
+      objMethods[IDM_SetProp].setParamDesc(0, "Property", "The property to change");
 
       clsPropPerformerPropDesc pppd = new clsPropPerformerPropDesc();
       pppd.bRestrictToOwner = true; pppd.nAttributes = 2; pppd.bAllowInPlaceEdit = false;
-      objMethods[0].setParameterType(0, pppd);
+      objMethods[IDM_SetProp].setParameterType(0, pppd);
 
-      objMethods[0].setParamDesc(1, "Value", "The value to set the property to");
+      objMethods[IDM_SetProp].setParamDesc(1, "Value", "The value to set the property to");
 
-      objMethods[0].setParameterType(1, new clsPropertyDesc());
+      objMethods[IDM_SetProp].setParameterType(1, new clsPropertyDesc());
 
 
       //actions
-      objMethods[1] = new clsMethod("AssignActions", "Assign actions to an event.", 1, 2);
-      objMethods[1].setParamDesc(0, "Event", "The event to assign the actions to.");
+      objMethods[IDM_AssignActs] = new clsMethod("AssignActions", "Assign actions to an event.", IDM_AssignActs, 2);
+      objMethods[IDM_AssignActs].setParamDesc(0, "Event", "The event to assign the actions to.");
       clsEventID eid;
       clsPerformer prfmr;
       eid = new clsEventID();
@@ -1832,58 +1832,58 @@ namespace EPWMP10
 
       clsPropEventDesc clsped = new clsPropEventDesc(0, false, eid);
       clsped.bWritableEvent = false;
-      objMethods[1].setParameterType(0, clsped);
+      objMethods[IDM_AssignActs].setParameterType(0, clsped);
 
-      objMethods[1].setParamDesc(1, "Actions", "The action(s) to be assigned to the event.");
+      objMethods[IDM_AssignActs].setParamDesc(1, "Actions", "The action(s) to be assigned to the event.");
 
-      objMethods[1].setParameterType(1, new clsPropActionsDesc(1, false, null));
+      objMethods[IDM_AssignActs].setParameterType(1, new clsPropActionsDesc(1, false, null));
 
-			objMethods[2] = new clsMethod("Move", "Move it to a new position.", 2, 1);
-			objMethods[2].setParamDesc(0, "Point", "The new location.");
-			objMethods[2].setParameterType(0, new clsPropPointDesc(0, false, new System.Drawing.Point(0, 0)));
+			objMethods[IDM_Move] = new clsMethod("Move", "Move it to a new position.", IDM_Move, 1);
+			objMethods[IDM_Move].setParamDesc(0, "Point", "The new location.");
+			objMethods[IDM_Move].setParameterType(0, new clsPropPointDesc(0, false, new System.Drawing.Point(0, 0)));
 
-      objMethods[3] = new clsMethod("FastForward", "Starts fast play of the media item in the forward direction.", 3, 0);
+      objMethods[IDM_FastFor] = new clsMethod("FastForward", "Starts fast play of the media item in the forward direction.", IDM_FastFor, 0);
 
-      objMethods[4] = new clsMethod("FastReverse", "Starts fast play of the media item in the reverse direction.", 4, 0);
+      objMethods[IDM_FastRev] = new clsMethod("FastReverse", "Starts fast play of the media item in the reverse direction.", IDM_FastRev, 0);
 
-      objMethods[5] = new clsMethod("ToBegin", "Move to the beginning of the current media.", 5, 0);
+      objMethods[IDM_ToBegin] = new clsMethod("ToBegin", "Move to the beginning of the current media.", IDM_ToBegin, 0);
 
-      objMethods[6] = new clsMethod("ToEnd", "Move to the end of the current media.", 6, 0);
+      objMethods[IDM_ToEnd] = new clsMethod("ToEnd", "Move to the end of the current media.", IDM_ToEnd, 0);
 
-      objMethods[7] = new clsMethod("Next", "Sets the current item to the next item in the playlist.", 7, 0);
+      objMethods[IDM_Next] = new clsMethod("Next", "Sets the current item to the next item in the playlist.", IDM_Next, 0);
 
-      objMethods[8] = new clsMethod("Previous", "Sets the current item to the previous item in the playlist.", 8, 0);
+      objMethods[IDM_Prev] = new clsMethod("Previous", "Sets the current item to the previous item in the playlist.", IDM_Prev, 0);
 
-      objMethods[9] = new clsMethod("Open", "Open a media file", 9, 1);
-      objMethods[9].setParamDesc(0, "Filename", "The file to be opened, or the URL to connect to");
-      objMethods[9].setParameterType(0, new clsPropFileDesc(0, false, ""));
+      objMethods[IDM_Open] = new clsMethod("Open", "Open a media file", IDM_Open, 1);
+      objMethods[IDM_Open].setParamDesc(0, "Filename", "The file to be opened, or the URL to connect to");
+      objMethods[IDM_Open].setParameterType(0, new clsPropFileDesc(0, false, ""));
 
-      objMethods[10] = new clsMethod("Play", "Causes the media item to start playing.", 10, 0);
+      objMethods[IDM_Play] = new clsMethod("Play", "Causes the media item to start playing.", IDM_Play, 0);
 
-      objMethods[11] = new clsMethod("Pause", "Pauses the playing of the media item.", 11, 0);
+      objMethods[IDM_Pause] = new clsMethod("Pause", "Pauses the playing of the media item.", IDM_Pause, 0);
 
-      objMethods[12] = new clsMethod("Stop", "Stops the playing of the media item.", 12, 0);
+      objMethods[IDM_Stop] = new clsMethod("Stop", "Stops the playing of the media item.", IDM_Stop, 0);
 
-      objMethods[13] = new clsMethod("AddToPlayList", "Add a media to the current play list.", 13, 1);
-      objMethods[13].DefineParameter(0, "Media", "The media to be added to the current play list", new clsPropertyDesc(0, false, ""));
+      objMethods[IDM_AddToPlayList] = new clsMethod("AddToPlayList", "Add a media to the current play list.", IDM_AddToPlayList, 1);
+      objMethods[IDM_AddToPlayList].DefineParameter(0, "Media", "The media to be added to the current play list", new clsPropertyDesc(0, false, ""));
 
-      objMethods[14] = new clsMethod("DeleteFromPlayListByName", "Delete a media from the current play list.", 14, 2);
-      objMethods[14].DefineParameter(0, "MediaFileName", "The file name of the media to be deleted from the current play list", new clsPropFileDesc(0, false, ""));
-      objMethods[14].DefineParameter(1, "MarkOnly", "If this parameter is True then the media will only be marked as Deleted but only really be deleted from the play list. Event when it is not deleted from the play list, the media will not appear in the data source for data binding. When the Media Player is playing, doing actual deletion will interfer the playing. You may set this parameter to True to avoid the interference.", new clsPropBoolDesc(1, false, false));
+      objMethods[IDM_DelFromPlayListByName] = new clsMethod("DeleteFromPlayListByName", "Delete a media from the current play list.", IDM_DelFromPlayListByName, 2);
+      objMethods[IDM_DelFromPlayListByName].DefineParameter(0, "MediaFileName", "The file name of the media to be deleted from the current play list", new clsPropFileDesc(0, false, ""));
+      objMethods[IDM_DelFromPlayListByName].DefineParameter(1, "MarkOnly", "If this parameter is True then the media will only be marked as Deleted but only really be deleted from the play list. Event when it is not deleted from the play list, the media will not appear in the data source for data binding. When the Media Player is playing, doing actual deletion will interfer the playing. You may set this parameter to True to avoid the interference.", new clsPropBoolDesc(1, false, false));
 
-      objMethods[15] = new clsMethod("DelFromPlayListByIndex", "Delete a media from the current play list.", 15, 2);
-      objMethods[15].DefineParameter(0, "MediaIndex", "The index of the media to be deleted from the current play list. 0 indicates the first media, 1 indicates the second media, ...", new clsPropertyDesc(0, false, 0));
-      objMethods[15].DefineParameter(1, "MarkOnly", "If this parameter is True then the media will only be marked as Deleted but only really be deleted from the play list. Event when it is not deleted from the play list, the media will not appear in the data source for data binding. When the Media Player is playing, doing actual deletion will interfer the playing. You may set this parameter to True to avoid the interference.", new clsPropBoolDesc(1, false, false));
+      objMethods[IDM_DelFromPlayListByIndex] = new clsMethod("DelFromPlayListByIndex", "Delete a media from the current play list.", IDM_DelFromPlayListByIndex, 2);
+      objMethods[IDM_DelFromPlayListByIndex].DefineParameter(0, "MediaIndex", "The index of the media to be deleted from the current play list. 0 indicates the first media, 1 indicates the second media, ...", new clsPropertyDesc(0, false, 0));
+      objMethods[IDM_DelFromPlayListByIndex].DefineParameter(1, "MarkOnly", "If this parameter is True then the media will only be marked as Deleted but only really be deleted from the play list. Event when it is not deleted from the play list, the media will not appear in the data source for data binding. When the Media Player is playing, doing actual deletion will interfer the playing. You may set this parameter to True to avoid the interference.", new clsPropBoolDesc(1, false, false));
 
-      objMethods[16] = new clsMethod("ClearPlayList", "Clear all media items from the current play list.", 16, 0);
+      objMethods[IDM_ClearPlayList] = new clsMethod("ClearPlayList", "Clear all media items from the current play list.", IDM_ClearPlayList, 0);
 
-      objMethods[17] = new clsMethod("InPlayList", "Check a media against the play list to see whether the media is in the play list. After calling this method the result is placed at InPlayList property. It is True if the media is in the play list. It is False if the media is not in the play list.", 17, 1);
-      objMethods[17].DefineParameter(0, "Media", "This is the media name to be checked against the play list.", new clsPropertyDesc(0, false, ""));
+      objMethods[IDM_InPlayList] = new clsMethod("InPlayList", "Check a media against the play list to see whether the media is in the play list. After calling this method the result is placed at InPlayList property. It is True if the media is in the play list. It is False if the media is not in the play list.", IDM_InPlayList, 1);
+      objMethods[IDM_InPlayList].DefineParameter(0, "Media", "This is the media name to be checked against the play list.", new clsPropertyDesc(0, false, ""));
 
-      objMethods[18] = new clsMethod("ImportFolder", "Import all media files in a folder into the current play list.", 18, 3);
-      objMethods[18].DefineParameter(0, "Folder", "The folder to look for media files.", new clsPropFolderDesc(0, false, ""));
-      objMethods[18].DefineParameter(1, "FilePattern", "The pattern of the media files. You may use semi-colons to separate multiple file patterns, for example, *.wav;*.mp3.", new clsPropertyDesc(0, false, "*.*"));
-      objMethods[18].DefineParameter(2, "IncludeSubFolder", "If this parameter is True then the media files in all the sub-folders will be imported as well.", new clsPropBoolDesc(0, false, true));
+      objMethods[IDM_ImportFolder] = new clsMethod("ImportFolder", "Import all media files in a folder into the current play list.", IDM_ImportFolder, 3);
+      objMethods[IDM_ImportFolder].DefineParameter(0, "Folder", "The folder to look for media files.", new clsPropFolderDesc(0, false, ""));
+      objMethods[IDM_ImportFolder].DefineParameter(1, "FilePattern", "The pattern of the media files. You may use semi-colons to separate multiple file patterns, for example, *.wav;*.mp3.", new clsPropertyDesc(0, false, "*.*"));
+      objMethods[IDM_ImportFolder].DefineParameter(2, "IncludeSubFolder", "If this parameter is True then the media files in all the sub-folders will be imported as well.", new clsPropBoolDesc(0, false, true));
 
       objMethods[IDM_Execute] = new clsMethod("BatchExecute", "Execute actions on all items. It goes from the first item to the last item, select each item and executes the actions.", IDM_Execute, 1);
       objMethods[IDM_Execute].setParamDesc(0, "Actions", "The actions to be executed for every item.");
@@ -2514,7 +2514,7 @@ namespace EPWMP10
     {
       if (eventID>=emKeyPress.BaseEventID)
       {
-        return emKeyPress.GetKeyEvent((Keys)(eventID-1000));
+        return emKeyPress.GetKeyEvent((Keys)(eventID-emKeyPress.BaseEventID));
       }
 
       int index = EventIDtoIndex(eventID);
@@ -2619,14 +2619,14 @@ namespace EPWMP10
     {
       get
       {
-        object oName=propDescs[0].objProperty.getCoreValue();
+        object oName=propDescs[ID_Name].objProperty.getCoreValue();
         if (oName==null)
           return "";
         return oName.ToString();
       }
       set
       {
-        propDescs[0].objProperty.setProperty(value);
+        propDescs[ID_Name].objProperty.setProperty(value);
         Changed = true;
       }
     }
