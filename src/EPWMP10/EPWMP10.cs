@@ -110,7 +110,7 @@ namespace EPWMP10
     private const int WM_WMPGETATTRS=WM_USER+40;
 
     //slots in bReturns used while waiting for a response
-    private const int ACT_GetAttrNames = 3;
+    private const int ACT_GetItemCount = 3;
     private const int ACT_Ready = 4;
     private const int ACT_GetURL = 7;
     private const int ACT_OpCode = 11;
@@ -286,7 +286,7 @@ namespace EPWMP10
           
           nCount = m.WParam.ToInt32();
 
-          bReturns[ACT_GetAttrNames]=true;
+          bReturns[ACT_GetItemCount]=true;
           break;
 
         case WM_READY:
@@ -892,7 +892,7 @@ namespace EPWMP10
     public bool GetItemCount()
     {
       nCount=0;
-      nCalling = ACT_GetAttrNames;
+      nCalling = ACT_GetItemCount;
 
       bReturns[nCalling]=false;
 
@@ -1125,7 +1125,7 @@ namespace EPWMP10
       try
       {
       nCount=0; 
-      nCalling = ACT_GetAttrNames;
+      nCalling = ACT_GetItemCount;
 
       bReturns[nCalling]=false;
 
@@ -1514,7 +1514,7 @@ namespace EPWMP10
       objUIType.SetDefault(0, TYPENAME);
       objUIType.SetDefault(1, sDesc);
 
-      objUIProperty = new clsUIMessages(PropertyCount, CatID, TYPENAME, IDE_Click, "Properties");
+      objUIProperty = new clsUIMessages(PropertyCount, CatID, TYPENAME, 100, "Properties");
       objUIPropertyDesc = new clsUIMessages(PropertyCount, CatID, TYPENAME, 300, "Property descriptions");
 			for (ushort i=0; i<PropertyCount; i++)
 			{
@@ -2722,8 +2722,8 @@ namespace EPWMP10
       propDescs[ID_Name].nAttributes=1;
       propDescs[ID_Left] = new clsPropertyDesc(ID_Left, true, 0);
       propDescs[ID_Top] = new clsPropertyDesc(ID_Top, true, 0);
-      propDescs[ID_Width] = new clsPropertyDesc(ID_Width, true, IDE_Click);
-      propDescs[ID_Height] = new clsPropertyDesc(ID_Height, true, IDE_Click);
+      propDescs[ID_Width] = new clsPropertyDesc(ID_Width, true, 100);
+      propDescs[ID_Height] = new clsPropertyDesc(ID_Height, true, 100);
       propDescs[ID_Enabled] = new clsPropBoolDesc(ID_Enabled, true, true);
       propDescs[ID_Visible] = new clsPropBoolDesc(ID_Visible, true, true);
       propDescs[ID_TabOrder] = new clsPropertyDesc(ID_TabOrder, true, 0);
