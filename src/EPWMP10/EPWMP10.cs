@@ -233,17 +233,12 @@ namespace EPWMP10
     //helper functions
     public KeyEventArgs FormKeyEventArgs()
     {
-      Keys kk=(Keys)nKeyCode;
-
-      KeyEventArgs e = new KeyEventArgs(kk);
-      return e;
+      return new KeyEventArgs((Keys)nKeyCode);
     }
 
     public MouseEventArgs FormMouseEventArgs()
     {
-      MouseButtons mb = new System.Windows.Forms.MouseButtons();
-
-      mb = MouseButtons.None;
+      MouseButtons mb = MouseButtons.None;
 
       if ((nButton & 1)!=0)
         {	mb|=MouseButtons.Left;}
@@ -254,8 +249,7 @@ namespace EPWMP10
       if ((nButton & 4)!=0)
         {	mb|=MouseButtons.Middle;}
 
-      MouseEventArgs ee = new MouseEventArgs(mb, 1, fX, fY, 0);
-      return ee;
+      return new MouseEventArgs(mb, 1, fX, fY, 0);
     }
     //end of helper functions
 
@@ -1492,8 +1486,6 @@ namespace EPWMP10
       clsPerformerSerializer pSer = new clsPerformerSerializer(this);
 
       pSer.Load(info, context);
-
-      short tag = pSer.VERSION;
     }
     #endregion //implementation of ISerializable
 
