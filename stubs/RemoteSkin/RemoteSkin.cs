@@ -1,7 +1,7 @@
 // Stand-in for RemoteSkin.exe, the program that hosted Windows Media Player for
 // the WMP10 performer (src/EPWMP10/EPWMP10.cs). It decodes nothing: every media
 // "plays" for clsPlayList.PlaySeconds; a local file that is missing cannot be
-// opened. It answers the performer's window messages as issue 4 describes,
+// opened. It answers the performer's window messages
 // through the user32.dll stand-in (stubs/user32).
 // Start: RemoteSkin.exe <performer handle>
 using System;
