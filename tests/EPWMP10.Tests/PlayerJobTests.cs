@@ -234,6 +234,8 @@ namespace EPWMP10.Tests
         clsHostRunner.XDoTool("search --sync --name ^EPHost$ mousemove --window %1 150 100 click 1");
         clsHostRunner.XDoTool("key a");
       }, "task 3 get LeftDown", "task 4 get X", "AssignActions MouseDown 3", "AssignActions A 4", "wait 4500");
+      //off the page, so that no later test's page opens under the pointer
+      clsHostRunner.XDoTool("mousemove 1200 1000");
       Assert.Contains("LeftDown = True\n", s);
       Assert.Contains("event Click\n", s);
       Assert.Contains("event MouseUp\n", s);
