@@ -2727,7 +2727,7 @@ namespace EPWMP10
       propDescs[ID_MediaFile].bReadOnly = true; propDescs[ID_MediaFile].bRuntimeReadOnly = true;
       propDescs[ID_Title] = new clsPropertyDesc(ID_Title, false, "");
       propDescs[ID_Title].bReadOnly = true; propDescs[ID_Title].bRuntimeReadOnly = true;
-      propDescs[ID_Artist] = new clsPropertyDesc(ID_Title, false, "");
+      propDescs[ID_Artist] = new clsPropertyDesc(ID_Artist, false, "");
       propDescs[ID_Artist].bReadOnly = true; propDescs[ID_Artist].bRuntimeReadOnly = true;
       propDescs[ID_Genre] = new clsPropertyDesc(ID_Genre, false, "");
       propDescs[ID_Genre].bReadOnly = true; propDescs[ID_Genre].bRuntimeReadOnly = true;
