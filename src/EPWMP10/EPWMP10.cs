@@ -2016,8 +2016,9 @@ namespace EPWMP10
 
           bLoaded=bTemp;
       }
-      catch
+      catch (Exception ex)
       {
+        clsAppGlobals.NotifyException(this, ex);
       }
     }
 
@@ -3073,8 +3074,9 @@ namespace EPWMP10
         }
         Changed = true;
         }
-        catch
+        catch (Exception ex)
         {
+          clsAppGlobals.NotifyException(this, ex);
         }
       }
     }
