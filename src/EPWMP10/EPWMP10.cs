@@ -470,6 +470,10 @@ namespace EPWMP10
         {
           sError = ex.Message;
         }
+        finally
+        {
+          pRemote.Dispose();
+        }
       }
       else
       {
@@ -1708,6 +1712,8 @@ namespace EPWMP10
 
     protected override void Dispose( bool disposing )
     {
+      if (disposing && components!=null)
+        components.Dispose();
       base.Dispose( disposing );
     }
     #endregion //generated code
@@ -2038,6 +2044,8 @@ namespace EPWMP10
         if (designer!=null)
         {
           designer.Close(); designer=null;
+          for (Control c = Parent; c!=null; c=c.Parent)
+            c.Move -=new EventHandler(this.ctrl_Move);
         }
       }
       else
@@ -3385,6 +3393,7 @@ namespace EPWMP10
         Control c = Parent;
         while (c!=null)
         {
+          c.Move -=new EventHandler(this.ctrl_Move);
           c.Move +=new EventHandler(this.ctrl_Move);
           c=c.Parent;
         }
